@@ -76,6 +76,7 @@ namespace KOT
 			" select UserName,pwd,GroupID,EmpID,KOTVchTypeID,KOTPrefix,SaleVchtypeID from tblUserMaster END");
 
 			execute("DROP PROCEDURE [dbo].[sp_ReadTable]");
+			execute("CREATE PROCEDURE [dbo].[sp_ReadTable] AS BEGIN select TableID,TableName,ccID,PriceListID from tblTable END");
 
 			execute("DROP PROCEDURE [dbo].[sp_ReadSpecialInstruction]");
 			execute("CREATE PROCEDURE [dbo].[sp_ReadSpecialInstruction] " +
@@ -198,12 +199,12 @@ namespace KOT
 				"'" + esc(variables.prefs.GetString("PrintCopies", "")) + "'," +
 					"'" + esc(variables.prefs.GetString("KOTPrintScheme", "")) + "'," +
 					"'" + esc(variables.prefs.GetString("ZeroStock", "")) + "'," +
+					"'" + esc(variables.prefs.GetString("BillPrintScheme", "")) + "'," +
 						"'" + esc(variables.prefs.GetString("CompanyName", "")) + "'," +
 							"'" + esc(variables.prefs.GetString("Address", "")) + "'," +
 						"'" + esc(variables.prefs.GetString("Phone", "")) + "'," +
 					"'" + esc(variables.prefs.GetString("Footer", "")) + "'," +
 				"'" + esc(variables.prefs.GetString("SalesMan", "")) + "'," +
-				"'" + esc(variables.mUserName) + "'," +
 				"'" + esc(variables.prefs.GetString("imei", "")) + "'," +
 				"'" + esc(variables.prefs.GetString("tax", "")) + "'," +
 				"'" + esc(variables.prefs.GetString("chair", "")) + "'," +
