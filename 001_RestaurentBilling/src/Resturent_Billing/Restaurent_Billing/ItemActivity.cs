@@ -145,10 +145,13 @@ namespace Restaurent_Billing
 
         private void BtnMergeTable_Click(object sender, EventArgs e)
         {
+            variables.mmergetableids = "";
             for (int z = 0; z <= sqliteData.sdataItem.Count - 1; z++)
             {
+                if (((RecyclerAdapterViewHolder)recyclelist.FindViewHolderForAdapterPosition(z)).checkTableselect.Checked)
                 variables.mmergetableids = variables.mmergetableids + "," + sqliteData.sdataItem.ElementAt(z).InstructionID;
             }
+            popup("tablemerge");
         }
         public void print(String printname)
         {
@@ -678,7 +681,7 @@ namespace Restaurent_Billing
             variables.dialog.Cancel();                        
             isShown = false;
             variables.mboolInstruction = false;
-            if (variables.mHeading == "sales" || variables.mHeading == "bill" || variables.mHeading == "tableshift")
+            if (variables.mHeading == "sales" || variables.mHeading == "bill" || variables.mHeading == "tableshift" || variables.mHeading == "tablemerge")
             {
                 if (variables.mHeading == "bill")
                 {
@@ -687,6 +690,14 @@ namespace Restaurent_Billing
                 else if (variables.mHeading == "tableshift")
                 {
                     updatetable();
+                }
+                else if (variables.mHeading == "tablemerge")
+                {
+                    foreach (var id in variables.mmergetableids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        variables.mInvId = Convert.ToInt16(id);
+                        updatetable();
+                    }
                 }
                 else
                 {
