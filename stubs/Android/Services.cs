@@ -1,0 +1,156 @@
+// Stand-in for Mono.Android, the Android support libraries and Plugin.DeviceInfo (part of the RestaurantBiz
+// device stand-in): device services (telephony, Bluetooth printer, permissions, device info) and framework ids.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Runtime;
+
+namespace Android
+{
+    public sealed class Manifest
+    {
+        public static class Permission
+        {
+            public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
+            public const string Internet = "android.permission.INTERNET";
+            public const string Bluetooth = "android.permission.BLUETOOTH";
+        }
+    }
+
+    public sealed class Resource
+    {
+        public sealed class Layout
+        {
+            public const int SimpleListItem1 = 17367043;
+            public const int SimpleSpinnerItem = 17367048;
+            public const int SimpleSpinnerDropDownItem = 17367049;
+            public const int SimpleDropDownItem1Line = 17367050;
+        }
+    }
+}
+
+namespace Android.Telephony
+{
+    public class TelephonyManager : Java.Lang.Object
+    {
+        internal TelephonyManager() { }
+        public string Line1Number => "";
+    }
+}
+
+namespace Android.Support.V4.App
+{
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) { }
+    }
+}
+
+namespace Android.Support.V4.Content
+{
+    public static class ContextCompat
+    {
+        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
+    }
+}
+
+namespace Android.Bluetooth
+{
+    /// <summary>The phone has Bluetooth on and one paired printer.</summary>
+    public sealed class BluetoothAdapter : Java.Lang.Object
+    {
+        BluetoothAdapter() { }
+        public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
+        public bool IsEnabled => true;
+        public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice> { new BluetoothDevice() };
+    }
+
+    public sealed class BluetoothDevice : Java.Lang.Object
+    {
+        internal BluetoothDevice() { }
+        public string Name => "BT Printer";
+        public string Address => "00:11:22:33:44:55";
+        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
+        public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
+    }
+
+    /// <summary>The printer's socket: what it is sent is appended to DATA/prints/bluetooth-printer.txt.</summary>
+    public sealed class BluetoothSocket : Java.Lang.Object
+    {
+        PrinterStream stream;
+        internal BluetoothSocket() { }
+        public bool IsConnected => stream != null;
+        public void Connect() { if (stream == null) stream = new PrinterStream(); }
+        public Task ConnectAsync() => Task.Run(Connect);
+        public Stream OutputStream => stream ?? throw new IOException("socket not connected");
+
+        public void Close()
+        {
+            if (stream == null) return;
+            var sent = stream.ToArray();
+            stream = null;
+            if (sent.Length > 0) Ui.Printed(PrinterStream.File, Ui.TextLines(sent));
+        }
+
+        protected override void Dispose(bool disposing) => Close();
+
+        sealed class PrinterStream : MemoryStream
+        {
+            internal static string File => Path.Combine(Ui.DataDir, "prints", "bluetooth-printer.txt");
+            void Print(ReadOnlySpan<byte> data)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(File));
+                using var f = new FileStream(File, FileMode.Append, FileAccess.Write);
+                f.Write(data);
+            }
+            public override void Write(byte[] buffer, int offset, int count) { base.Write(buffer, offset, count); Print(buffer.AsSpan(offset, count)); }
+            public override void Write(ReadOnlySpan<byte> buffer) { base.Write(buffer); Print(buffer); }
+            public override void WriteByte(byte value) { base.WriteByte(value); Print(new[] { value }); }
+        }
+    }
+}
+
+namespace Java.Util
+{
+    public sealed class UUID : Java.Lang.Object
+    {
+        readonly Guid value;
+        UUID(Guid value) { this.value = value; }
+        public static UUID FromString(string name) => new UUID(Guid.Parse(name));
+        public override string ToString() => value.ToString();
+    }
+}
+
+namespace Plugin.DeviceInfo
+{
+    public interface IDeviceInfo
+    {
+        string Id { get; }
+        string DeviceName { get; }
+        string Model { get; }
+    }
+
+    /// <summary>This machine: its machine id (or a hash of its name) and its name.</summary>
+    public static class CrossDeviceInfo
+    {
+        public static IDeviceInfo Current { get; } = new Info();
+
+        sealed class Info : IDeviceInfo
+        {
+            public string Id => File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim()
+                : BitConverter.ToString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName)), 0, 8).Replace("-", "").ToLowerInvariant();
+            public string DeviceName => Environment.MachineName;
+            public string Model => Android.OS.Build.Model;
+        }
+    }
+}
+
+// Namespaces the app only imports: one small type each.
+namespace Android.Media { public class AudioManager : Java.Lang.Object { internal AudioManager() { } } }
+namespace Android.Util { public static class Log { public static int Debug(string tag, string msg) => 0; } }
+namespace Android.Views.InputMethods { public class InputMethodManager : Java.Lang.Object { internal InputMethodManager() { } } }
+namespace Android.Net.Wifi { public class WifiManager : Java.Lang.Object { internal WifiManager() { } } }
