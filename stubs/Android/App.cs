@@ -18,8 +18,6 @@ namespace Android.App
     {
         public string Label { get; set; }
         public bool MainLauncher { get; set; }
-        public string Theme { get; set; }
-        public string Icon { get; set; }
     }
 
     public class Application : Context
@@ -30,29 +28,20 @@ namespace Android.App
     public class Activity : Context
     {
         View content;
-        public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
         public Window Window { get; } = new Window();
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
-        protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
         public virtual void OnBackPressed() => Finish();
 
         public void SetContentView(int layoutResID) => content = LayoutInflater.Inflate(layoutResID, null);
-        public void SetContentView(View view) => content = view;
-        public View FindViewById(int id) => content?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => (T)content?.FindViewById(id);
         public void RunOnUiThread(Action action) { if (Ui.OnUiThread) action(); else Ui.Post(action); }
         public void Finish() { if (!IsFinishing) { IsFinishing = true; Ui.Finish(this); } }
 
         internal View Content => content;
-        internal void Create() { OnCreate(null); OnStart(); OnResume(); }
-        internal void Destroy() { OnPause(); OnStop(); OnDestroy(); }
+        internal void Create() => OnCreate(null);
     }
 
     public class Dialog : Java.Lang.Object
@@ -63,13 +52,6 @@ namespace Android.App
         internal bool Cancelable = true;
         public Dialog(Context context) { Owner = context; }
         public bool IsShowing { get; private set; }
-        public event EventHandler CancelEvent, DismissEvent;
-
-        public void SetTitle(string title) => Title = title;
-        public void SetContentView(View view) => View = view;
-        public void SetCancelable(bool flag) => Cancelable = flag;
-        public View FindViewById(int id) => View?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
         public virtual void Show()
         {
@@ -80,8 +62,8 @@ namespace Android.App
             Ui.Dialogs.Add(this);
         }
 
-        public void Dismiss() { if (Ui.Dialogs.Remove(this) | Forget()) DismissEvent?.Invoke(this, EventArgs.Empty); }
-        public void Cancel() { if (IsShowing) CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        public void Dismiss() { Ui.Dialogs.Remove(this); Forget(); }
+        public void Cancel() => Dismiss();
 
         internal bool Forget()
         {
@@ -95,14 +77,11 @@ namespace Android.App
     public class AlertDialog : Dialog
     {
         internal readonly List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>> Buttons = new List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>>();
-        internal readonly List<int> Which = new List<int>();
         protected AlertDialog(Context context) : base(context) { }
-        public void SetMessage(string message) => Message = message;
-        public void SetView(View view) => View = view;
 
         internal void Press(int index)
         {
-            Buttons[index].Value?.Invoke(this, new DialogClickEventArgs(Which[index]));
+            Buttons[index].Value?.Invoke(this, new DialogClickEventArgs());
             Dismiss();
         }
 
@@ -111,16 +90,13 @@ namespace Android.App
             readonly Context context;
             string title, message;
             View view;
-            bool cancelable = true;
             readonly List<(string, EventHandler<DialogClickEventArgs>, int)> buttons = new List<(string, EventHandler<DialogClickEventArgs>, int)>();
             public Builder(Context context) { this.context = context; }
             public Builder SetTitle(string title) { this.title = title; return this; }
             public Builder SetMessage(string message) { this.message = message; return this; }
             public Builder SetView(View view) { this.view = view; return this; }
-            public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, handler, -1);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, handler, -2);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, handler, -3);
             Builder Button(string text, EventHandler<DialogClickEventArgs> handler, int which)
             {
                 buttons.RemoveAll(b => b.Item3 == which);
@@ -130,12 +106,9 @@ namespace Android.App
 
             public AlertDialog Create()
             {
-                var d = new AlertDialog(context) { Title = title, Message = message, View = view, Cancelable = cancelable };
+                var d = new AlertDialog(context) { Title = title, Message = message, View = view };
                 foreach (var b in buttons.OrderBy(b => b.Item3 == -1 ? 2 : b.Item3 == -2 ? 1 : 0))
-                {
                     d.Buttons.Add(new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(b.Item1, b.Item2));
-                    d.Which.Add(b.Item3);
-                }
                 return d;
             }
 
@@ -143,7 +116,7 @@ namespace Android.App
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Spinner = 0 }
 
     public class ProgressDialog : AlertDialog
     {
@@ -162,12 +135,9 @@ namespace Android.App
 
 namespace Android.Content
 {
-    public enum FileCreationMode { Private = 0 }
-
     public abstract class Context : Java.Lang.Object
     {
-        public const string TelephonyService = "phone", PrintService = "print", BluetoothService = "bluetooth";
-        public Context ApplicationContext => Android.App.Application.Context;
+        public const string TelephonyService = "phone", PrintService = "print";
 
         public virtual Java.Lang.Object GetSystemService(string name) => name switch
         {
@@ -178,7 +148,6 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent) => Ui.StartActivity(intent);
         public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
-        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
     }
 
     public class Intent : Java.Lang.Object
@@ -187,30 +156,18 @@ namespace Android.Content
         public Intent(Context packageContext, Type type) { Type = type; }
     }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 
     public interface ISharedPreferences
     {
         string GetString(string key, string defValue);
-        bool GetBoolean(string key, bool defValue);
-        int GetInt(string key, int defValue);
-        bool Contains(string key);
         ISharedPreferencesEditor Edit();
     }
 
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
 
     /// <summary>Preferences kept as Android keeps them: DATA/shared_prefs/NAME.xml, read and written through the file.</summary>
@@ -230,9 +187,6 @@ namespace Android.Content
 
         string Get(string key) => Load().TryGetValue(key, out var v) ? v.Value : null;
         public string GetString(string key, string defValue) => Get(key) ?? defValue;
-        public bool GetBoolean(string key, bool defValue) => bool.TryParse(Get(key), out var b) ? b : defValue;
-        public int GetInt(string key, int defValue) => int.TryParse(Get(key), out var i) ? i : defValue;
-        public bool Contains(string key) => Get(key) != null;
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -242,11 +196,6 @@ namespace Android.Content
             internal Editor(SharedPreferences prefs) { this.prefs = prefs; }
             ISharedPreferencesEditor Edit(Action<Dictionary<string, (string, string)>> edit) { edits.Add(edit); return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Edit(m => { if (value == null) m.Remove(key); else m[key] = ("string", value); });
-            public ISharedPreferencesEditor PutBoolean(string key, bool value) => Edit(m => m[key] = ("boolean", value ? "true" : "false"));
-            public ISharedPreferencesEditor PutInt(string key, int value) => Edit(m => m[key] = ("int", value.ToString()));
-            public ISharedPreferencesEditor Remove(string key) => Edit(m => m.Remove(key));
-            public ISharedPreferencesEditor Clear() { edits.Insert(0, m => m.Clear()); return this; }
-            public void Apply() => Commit();
 
             public bool Commit()
             {
@@ -284,28 +233,21 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object { }
 
-    public enum BuildVersionCodes { Kitkat = 19, KitkatWatch = 20, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28 }
+    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, P = 28 }
 
     public static class Build
     {
-        public static string Model => "RestaurantBiz device";
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
-            public static string Release => "9";
         }
     }
 
-    public class CancellationSignal : Java.Lang.Object
-    {
-        public bool IsCanceled { get; private set; }
-        public void Cancel() => IsCanceled = true;
-    }
+    public class CancellationSignal : Java.Lang.Object { }
 
     public class ParcelFileDescriptor : Java.Lang.Object
     {
         internal ParcelFileDescriptor(string path) { FileDescriptor = new Java.IO.FileDescriptor(path); }
         public Java.IO.FileDescriptor FileDescriptor { get; }
-        public void Close() { }
     }
 }

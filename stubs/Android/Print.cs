@@ -16,7 +16,7 @@ namespace Android.Print
     {
         internal PrintManager() { }
 
-        /// <summary>As the print service does: on the main thread, OnStart, OnLayout, OnWrite into a new file, OnFinish.</summary>
+        /// <summary>As the print service does: on the main thread, OnLayout, then OnWrite into a new file.</summary>
         public PrintJob Print(string printJobName, PrintDocumentAdapter documentAdapter, PrintAttributes attributes)
         {
             Ui.Post(() =>
@@ -24,7 +24,6 @@ namespace Android.Print
                 attributes = attributes ?? new PrintAttributes();
                 var signal = new CancellationSignal();
                 var layout = new PrintDocumentAdapter.LayoutResultCallback();
-                documentAdapter.OnStart();
                 documentAdapter.OnLayout(null, attributes, signal, layout, new Bundle());
                 string file = null;
                 var write = new PrintDocumentAdapter.WriteResultCallback();
@@ -33,7 +32,6 @@ namespace Android.Print
                     file = Ui.NewFile("prints", printJobName ?? "print", ".txt");
                     documentAdapter.OnWrite(new[] { PageRange.AllPages }, new ParcelFileDescriptor(file), signal, write);
                 }
-                documentAdapter.OnFinish();
                 var error = layout.Error ?? write.Error;
                 if (error != null) Ui.Message("printed: " + printJobName + " failed: " + error);
                 else Ui.Printed(file, Ui.TextLines(File.ReadAllBytes(file)));
@@ -46,8 +44,6 @@ namespace Android.Print
 
     public abstract class PrintDocumentAdapter : Java.Lang.Object
     {
-        public virtual void OnStart() { }
-        public virtual void OnFinish() { }
         public abstract void OnLayout(PrintAttributes oldAttributes, PrintAttributes newAttributes, CancellationSignal cancellationSignal, LayoutResultCallback callback, Bundle extras);
         public abstract void OnWrite(PageRange[] pages, ParcelFileDescriptor destination, CancellationSignal cancellationSignal, WriteResultCallback callback);
 
@@ -56,8 +52,6 @@ namespace Android.Print
             internal string Error = "the adapter did not finish its layout";
             internal LayoutResultCallback() { }
             public virtual void OnLayoutFinished(PrintDocumentInfo info, bool changed) => Error = null;
-            public virtual void OnLayoutFailed(string error) => Error = error ?? "layout failed";
-            public virtual void OnLayoutCancelled() => Error = "layout cancelled";
         }
 
         public class WriteResultCallback : Java.Lang.Object
@@ -65,36 +59,29 @@ namespace Android.Print
             internal string Error = "the adapter did not finish writing";
             internal WriteResultCallback() { }
             public virtual void OnWriteFinished(PageRange[] pages) => Error = null;
-            public virtual void OnWriteFailed(string error) => Error = error ?? "write failed";
-            public virtual void OnWriteCancelled() => Error = "write cancelled";
         }
     }
 
-    public enum PrintContentType { Unknown = -1, Document = 0, Photo = 1 }
+    public enum PrintContentType { Document = 0 }
 
     public sealed class PrintDocumentInfo : Java.Lang.Object
     {
         PrintDocumentInfo() { }
-        public string Name { get; private set; }
-        public PrintContentType ContentType { get; private set; }
-        public int PageCount { get; private set; }
 
         public sealed class Builder : Java.Lang.Object
         {
             readonly PrintDocumentInfo info = new PrintDocumentInfo();
-            public Builder(string name) { info.Name = name; }
-            public Builder SetContentType(PrintContentType type) { info.ContentType = type; return this; }
-            public Builder SetPageCount(int pageCount) { info.PageCount = pageCount; return this; }
+            public Builder(string name) { }
+            public Builder SetContentType(PrintContentType type) => this;
+            public Builder SetPageCount(int pageCount) => this;
             public PrintDocumentInfo Build() => info;
         }
     }
 
     public sealed class PageRange : Java.Lang.Object
     {
-        public static readonly PageRange AllPages = new PageRange(0, int.MaxValue);
-        public PageRange(int start, int end) { Start = start; End = end; }
-        public int Start { get; }
-        public int End { get; }
+        public static readonly PageRange AllPages = new PageRange();
+        PageRange() { }
     }
 
     /// <summary>A4 at 300 dpi with no margins.</summary>
@@ -102,7 +89,7 @@ namespace Android.Print
     {
         internal PrintAttributes() { }
         public Margins MinMargins { get; } = new Margins(0, 0, 0, 0);
-        public Resolution GetResolution() => new Resolution("default", "300 dpi", 300, 300);
+        public Resolution GetResolution() => new Resolution(300, 300);
         public MediaSize GetMediaSize() => MediaSize.IsoA4;
 
         public sealed class Margins : Java.Lang.Object
@@ -116,19 +103,15 @@ namespace Android.Print
 
         public sealed class Resolution : Java.Lang.Object
         {
-            public Resolution(string id, string label, int horizontalDpi, int verticalDpi) { Id = id; Label = label; HorizontalDpi = horizontalDpi; VerticalDpi = verticalDpi; }
-            public string Id { get; }
-            public string Label { get; }
+            public Resolution(int horizontalDpi, int verticalDpi) { HorizontalDpi = horizontalDpi; VerticalDpi = verticalDpi; }
             public int HorizontalDpi { get; }
             public int VerticalDpi { get; }
         }
 
         public sealed class MediaSize : Java.Lang.Object
         {
-            public static readonly MediaSize IsoA4 = new MediaSize("ISO_A4", "A4", 8270, 11690);
-            public MediaSize(string id, string label, int widthMils, int heightMils) { Id = id; Label = label; WidthMils = widthMils; HeightMils = heightMils; }
-            public string Id { get; }
-            public string Label { get; }
+            public static readonly MediaSize IsoA4 = new MediaSize(8270, 11690);
+            public MediaSize(int widthMils, int heightMils) { WidthMils = widthMils; HeightMils = heightMils; }
             public int WidthMils { get; }
             public int HeightMils { get; }
         }
@@ -146,10 +129,8 @@ namespace Android.Print.Pdf
             width = size.WidthMils * 72 / 1000;
             height = size.HeightMils * 72 / 1000;
         }
-        public int PageWidth => width;
-        public int PageHeight => height;
         public Rect PageContentRect => new Rect(0, 0, width, height);
-        public Page StartPage(int pageNumber) => NewPage(pageNumber);
+        public Page StartPage(int pageNumber) => new Page();
     }
 }
 
@@ -159,7 +140,6 @@ namespace Android.Graphics.Pdf
     public class PdfDocument : Java.Lang.Object
     {
         readonly List<Page> pages = new List<Page>();
-        internal Page NewPage(int number) => new Page(number);
         public void FinishPage(Page page) => pages.Add(page);
         public void Close() { }
 
@@ -172,8 +152,7 @@ namespace Android.Graphics.Pdf
 
         public sealed class Page : Java.Lang.Object
         {
-            internal Page(int number) { Number = number; }
-            internal int Number;
+            internal Page() { }
             public Canvas Canvas { get; } = new Canvas();
         }
     }
@@ -190,9 +169,7 @@ namespace Java.IO
     public abstract class OutputStream : Java.Lang.Object
     {
         public abstract void Write(byte[] buffer, int offset, int count);
-        public void Write(byte[] buffer) => Write(buffer, 0, buffer.Length);
         public virtual void Flush() { }
-        public virtual void Close() { }
     }
 
     /// <summary>Writes straight through to the file, as an unbuffered FileOutputStream does.</summary>
@@ -200,7 +177,6 @@ namespace Java.IO
     {
         readonly string path;
         public FileOutputStream(FileDescriptor fdObj) { path = fdObj.Path; }
-        public FileOutputStream(string name) { path = name; File.WriteAllBytes(name, new byte[0]); }
         public override void Write(byte[] buffer, int offset, int count)
         {
             using var f = new FileStream(path, FileMode.Append, FileAccess.Write);

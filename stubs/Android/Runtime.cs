@@ -15,8 +15,7 @@ namespace Java.Lang
 {
     public class Object : IDisposable
     {
-        public void Dispose() { Dispose(true); }
-        protected virtual void Dispose(bool disposing) { }
+        public void Dispose() { }
     }
 
     internal sealed class Boxed : Object
@@ -40,7 +39,6 @@ namespace Android.Runtime
         public OutputStreamInvoker(Java.IO.OutputStream stream) { BaseOutputStream = stream; }
         public override void Write(byte[] buffer, int offset, int count) => BaseOutputStream.Write(buffer, offset, count);
         public override void Flush() => BaseOutputStream.Flush();
-        protected override void Dispose(bool disposing) { if (disposing) BaseOutputStream.Close(); base.Dispose(disposing); }
         public override bool CanRead => false;
         public override bool CanSeek => false;
         public override bool CanWrite => true;
@@ -55,14 +53,8 @@ namespace Android.Runtime
     internal sealed class UiContext : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object state) => Ui.Post(() => d(state));
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Ui.OnUiThread) d(state);
-            else { using var done = new ManualResetEventSlim(); Ui.Post(() => { try { d(state); } finally { done.Set(); } }); done.Wait(); }
-        }
         public override void OperationStarted() => Interlocked.Increment(ref Ui.Operations);
         public override void OperationCompleted() => Interlocked.Decrement(ref Ui.Operations);
-        public override SynchronizationContext CreateCopy() => this;
     }
 
     /// <summary>The device: one main thread with its queue, the activity stack, open dialogs, messages and resources.</summary>
@@ -144,7 +136,6 @@ namespace Android.Runtime
         internal static void StartActivity(Intent intent) => Post(() =>
         {
             var activity = (Activity)Activator.CreateInstance(intent.Type);
-            activity.Intent = intent;
             Activities.Add(activity);
             activity.Create();
         });
@@ -153,7 +144,6 @@ namespace Android.Runtime
         {
             Activities.Remove(activity);
             Dialogs.RemoveAll(d => d.Owner == activity && d.Forget());
-            Post(activity.Destroy);
         }
 
         internal static string IdName(int id) => idNames.TryGetValue(id, out var n) ? n : null;

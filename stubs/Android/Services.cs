@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
-using Android.Content.PM;
 using Android.Runtime;
 
 namespace Android
@@ -16,8 +14,6 @@ namespace Android
         public static class Permission
         {
             public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
-            public const string Internet = "android.permission.INTERNET";
-            public const string Bluetooth = "android.permission.BLUETOOTH";
         }
     }
 
@@ -25,9 +21,6 @@ namespace Android
     {
         public sealed class Layout
         {
-            public const int SimpleListItem1 = 17367043;
-            public const int SimpleSpinnerItem = 17367048;
-            public const int SimpleSpinnerDropDownItem = 17367049;
             public const int SimpleDropDownItem1Line = 17367050;
         }
     }
@@ -52,10 +45,7 @@ namespace Android.Support.V4.App
 
 namespace Android.Support.V4.Content
 {
-    public static class ContextCompat
-    {
-        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
-    }
+    public static class ContextCompat { }
 }
 
 namespace Android.Bluetooth
@@ -65,17 +55,13 @@ namespace Android.Bluetooth
     {
         BluetoothAdapter() { }
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
-        public bool IsEnabled => true;
         public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice> { new BluetoothDevice() };
     }
 
     public sealed class BluetoothDevice : Java.Lang.Object
     {
         internal BluetoothDevice() { }
-        public string Name => "BT Printer";
-        public string Address => "00:11:22:33:44:55";
         public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
-        public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
     }
 
     /// <summary>The printer's socket: what it is sent is appended to DATA/prints/bluetooth-printer.txt.</summary>
@@ -83,7 +69,6 @@ namespace Android.Bluetooth
     {
         PrinterStream stream;
         internal BluetoothSocket() { }
-        public bool IsConnected => stream != null;
         public void Connect() { if (stream == null) stream = new PrinterStream(); }
         public Task ConnectAsync() => Task.Run(Connect);
         public Stream OutputStream => stream ?? throw new IOException("socket not connected");
@@ -96,8 +81,6 @@ namespace Android.Bluetooth
             if (sent.Length > 0) Ui.Printed(PrinterStream.File, Ui.TextLines(sent));
         }
 
-        protected override void Dispose(bool disposing) => Close();
-
         sealed class PrinterStream : MemoryStream
         {
             internal static string File => Path.Combine(Ui.DataDir, "prints", "bluetooth-printer.txt");
@@ -108,8 +91,6 @@ namespace Android.Bluetooth
                 f.Write(data);
             }
             public override void Write(byte[] buffer, int offset, int count) { base.Write(buffer, offset, count); Print(buffer.AsSpan(offset, count)); }
-            public override void Write(ReadOnlySpan<byte> buffer) { base.Write(buffer); Print(buffer); }
-            public override void WriteByte(byte value) { base.WriteByte(value); Print(new[] { value }); }
         }
     }
 }
@@ -118,10 +99,8 @@ namespace Java.Util
 {
     public sealed class UUID : Java.Lang.Object
     {
-        readonly Guid value;
-        UUID(Guid value) { this.value = value; }
-        public static UUID FromString(string name) => new UUID(Guid.Parse(name));
-        public override string ToString() => value.ToString();
+        UUID() { }
+        public static UUID FromString(string name) { Guid.Parse(name); return new UUID(); }
     }
 }
 
@@ -131,7 +110,6 @@ namespace Plugin.DeviceInfo
     {
         string Id { get; }
         string DeviceName { get; }
-        string Model { get; }
     }
 
     /// <summary>This machine: its machine id (or a hash of its name) and its name.</summary>
@@ -144,13 +122,12 @@ namespace Plugin.DeviceInfo
             public string Id => File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim()
                 : BitConverter.ToString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName)), 0, 8).Replace("-", "").ToLowerInvariant();
             public string DeviceName => Environment.MachineName;
-            public string Model => Android.OS.Build.Model;
         }
     }
 }
 
 // Namespaces the app only imports: one small type each.
-namespace Android.Media { public class AudioManager : Java.Lang.Object { internal AudioManager() { } } }
-namespace Android.Util { public static class Log { public static int Debug(string tag, string msg) => 0; } }
-namespace Android.Views.InputMethods { public class InputMethodManager : Java.Lang.Object { internal InputMethodManager() { } } }
-namespace Android.Net.Wifi { public class WifiManager : Java.Lang.Object { internal WifiManager() { } } }
+namespace Android.Media { public class AudioManager : Java.Lang.Object { } }
+namespace Android.Util { public static class Log { } }
+namespace Android.Views.InputMethods { public class InputMethodManager : Java.Lang.Object { } }
+namespace Android.Net.Wifi { public class WifiManager : Java.Lang.Object { } }

@@ -2,20 +2,18 @@
 // inflater that builds them from the app's Resources/layout/*.axml, plus Android.Text and Android.Graphics.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
-using Android.Widget;
 
 namespace Android.Views
 {
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0, Gone = 8 }
 
     [Flags]
-    public enum SoftInput { StateUnspecified = 0, StateHidden = 2, StateAlwaysHidden = 3, AdjustResize = 16, AdjustPan = 32 }
+    public enum SoftInput { StateHidden = 2 }
 
     public class Window : Java.Lang.Object
     {
@@ -24,23 +22,20 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
-        public interface IOnClickListener { void OnClick(View v); }
+        public interface IOnClickListener { }
 
         public View(Context context) { Context = context; }
         public Context Context { get; }
         public int Id { get; set; } = -1;
         public ViewStates Visibility { get; set; }
-        public bool Enabled { get; set; } = true;
         public bool Focusable { get; set; } = true;
         public ViewGroup Parent { get; internal set; }
-        public event EventHandler Click, LongClick;
-        internal Color? Background;
+        public event EventHandler Click;
+        public event EventHandler LongClick { add { } remove { } }
 
         public bool IsShown => Visibility == ViewStates.Visible && (Parent == null || Parent.IsShown);
-        public void SetBackgroundColor(Color color) => Background = color;
-        public void SetOnClickListener(IOnClickListener l) => Click += (s, e) => l?.OnClick(this);
+        public void SetBackgroundColor(Color color) { }
         public virtual bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); return Click != null; }
-        public bool PerformLongClick() { LongClick?.Invoke(this, EventArgs.Empty); return LongClick != null; }
         public View FindViewById(int id) => Descendants().FirstOrDefault(v => v.Id == id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
@@ -57,8 +52,7 @@ namespace Android.Views
         {
             var id = attr("id");
             if (id != null) Id = Ui.IdOf(id.Substring(id.IndexOf('/') + 1));
-            Visibility = attr("visibility") switch { "gone" => ViewStates.Gone, "invisible" => ViewStates.Invisible, _ => ViewStates.Visible };
-            Enabled = attr("enabled") != "false";
+            Visibility = attr("visibility") == "gone" ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 
@@ -66,13 +60,9 @@ namespace Android.Views
     {
         internal readonly List<View> children = new List<View>();
         protected ViewGroup(Context context) : base(context) { }
-        public int ChildCount => children.Count;
-        public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-        public void AddView(View child) { child.Parent?.RemoveView(child); children.Add(child); child.Parent = this; }
-        public void RemoveView(View view) { if (children.Remove(view)) view.Parent = null; }
+        public void AddView(View child) { children.Add(child); child.Parent = this; }
         public void RemoveAllViews() { foreach (var c in children) c.Parent = null; children.Clear(); }
         internal override IEnumerable<View> Children => children;
-        internal virtual void AddChild(XElement element, LayoutInflater inflater) => AddView(inflater.Build(element));
     }
 
     public class LayoutInflater : Java.Lang.Object
@@ -98,19 +88,11 @@ namespace Android.Views
         {
             string tag = e.Name.LocalName;
             string attr(string name) => (string)e.Attribute(android + name);
-            if (tag == "include")
-            {
-                var layout = (string)e.Attribute("layout");
-                var included = Build(XDocument.Load(Path.Combine(Ui.LayoutDir, layout.Substring(layout.IndexOf('/') + 1) + ".axml")).Root);
-                if (attr("id") != null) included.Id = Ui.IdOf(attr("id").Substring(attr("id").IndexOf('/') + 1));
-                if (attr("visibility") != null) included.Visibility = attr("visibility") == "gone" ? ViewStates.Gone : attr("visibility") == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
-                return included;
-            }
-            var type = views.TryGetValue(tag.Substring(tag.LastIndexOf('.') + 1), out var t) ? t : e.HasElements ? typeof(FrameLayout) : typeof(View);
+            var type = views.TryGetValue(tag.Substring(tag.LastIndexOf('.') + 1), out var t) ? t : typeof(View);
             var view = (View)Activator.CreateInstance(type, context);
             view.Apply(attr);
             if (view is ViewGroup group)
-                foreach (var child in e.Elements()) group.AddChild(child, this);
+                foreach (var child in e.Elements()) group.AddView(Build(child));
             return view;
         }
     }
@@ -118,28 +100,14 @@ namespace Android.Views
 
 namespace Android.Text
 {
-    public class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int before, int after) { Text = text; Start = start; BeforeCount = before; AfterCount = after; }
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
-    }
+    public class TextChangedEventArgs : EventArgs { }
 }
 
 namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
-        public byte R, G, B, A;
-        public static Color Red => new Color(255, 0, 0);
-        public static Color Green => new Color(0, 255, 0);
-        public static Color Blue => new Color(0, 0, 255);
-        public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
-        public static Color Transparent => new Color(0, 0, 0, 0);
+        public static Color Red => new Color();
     }
 
     public class Rect : Java.Lang.Object

@@ -3,8 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
-using System.Xml.Linq;
 using Android.Content;
 using Android.Runtime;
 using Android.Text;
@@ -24,9 +22,8 @@ namespace Android.Widget
             get => text;
             set
             {
-                var before = text;
                 text = value ?? "";
-                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, before.Length, text.Length));
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
 
@@ -36,37 +33,15 @@ namespace Android.Widget
 
     public class EditText : TextView { public EditText(Context context) : base(context) { } }
     public class Button : TextView { public Button(Context context) : base(context) { } }
-    public class ImageView : View { public ImageView(Context context) : base(context) { } }
-    public class ImageButton : ImageView { public ImageButton(Context context) : base(context) { } }
+    public class ImageButton : View { public ImageButton(Context context) : base(context) { } }
 
     public abstract class CompoundButton : Button
     {
-        bool isChecked;
         protected CompoundButton(Context context) : base(context) { }
-        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-        public bool Checked
-        {
-            get => isChecked;
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
-                if (value && this is RadioButton && Parent is RadioGroup group)
-                    foreach (var other in group.children.OfType<RadioButton>().Where(r => r != this)) other.Checked = false;
-            }
-        }
+        public bool Checked { get; set; }
 
         public virtual void Toggle() => Checked = !Checked;
         public override bool PerformClick() { Toggle(); return base.PerformClick(); }
-        internal override void Apply(Func<string, string> attr) { base.Apply(attr); isChecked = attr("checked") == "true"; }
-
-        public class CheckedChangeEventArgs : EventArgs
-        {
-            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
-        }
     }
 
     public class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } }
@@ -78,23 +53,10 @@ namespace Android.Widget
     }
 
     public class LinearLayout : ViewGroup { public LinearLayout(Context context) : base(context) { } }
-    public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }
-    public class RelativeLayout : ViewGroup { public RelativeLayout(Context context) : base(context) { } }
-    public class ScrollView : FrameLayout { public ScrollView(Context context) : base(context) { } }
-    public class RadioGroup : LinearLayout { public RadioGroup(Context context) : base(context) { } }
 
     public class AdapterView : ViewGroup
     {
         public AdapterView(Context context) : base(context) { }
-
-        public class ItemSelectedEventArgs : EventArgs
-        {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
-            public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
-        }
     }
 
     public class ListView : AdapterView { public ListView(Context context) : base(context) { } }
@@ -113,17 +75,10 @@ namespace Android.Widget
         public override Java.Lang.Object GetItem(int position) => new Java.Lang.Boxed(Items[position]);
     }
 
-    public class ArrayAdapter<T> : ArrayAdapter
-    {
-        public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
-        public new T GetItem(int position) => (T)Items[position];
-    }
-
     public class Spinner : AdapterView
     {
         BaseAdapter adapter;
         public Spinner(Context context) : base(context) { }
-        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public int SelectedItemPosition { get; private set; } = -1;
         public Java.Lang.Object SelectedItem => adapter != null && SelectedItemPosition >= 0 && SelectedItemPosition < adapter.Count ? adapter.GetItem(SelectedItemPosition) : null;
 
@@ -133,12 +88,7 @@ namespace Android.Widget
             set { adapter = value; SelectedItemPosition = value != null && value.Count > 0 ? 0 : -1; }
         }
 
-        public void SetSelection(int position)
-        {
-            if (position == SelectedItemPosition) return;
-            SelectedItemPosition = position;
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
-        }
+        public void SetSelection(int position) => SelectedItemPosition = position;
     }
 
     public enum ToastLength { Short = 0, Long = 1 }
@@ -161,47 +111,37 @@ namespace Android.Support.V7.Widget
         public RecyclerView(Context context) : base(context) { }
 
         public void SetLayoutManager(LayoutManager layout) { }
-        public LayoutManager GetLayoutManager() => null;
         public void SetItemViewCacheSize(int size) { }
-        public Adapter GetAdapter() => adapter;
         public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < holders.Count ? holders[position] : null;
 
         /// <summary>Keeps one holder per row, made and bound by the adapter, until the adapter changes.</summary>
         public void SetAdapter(Adapter newAdapter)
         {
-            if (adapter != null) adapter.recycler = null;
             foreach (var h in holders) h.AdapterPosition = -1;
             holders.Clear();
             RemoveAllViews();
             adapter = newAdapter;
-            if (adapter != null) { adapter.recycler = this; Bind(); }
+            if (adapter != null) Bind();
         }
 
         internal void Bind()
         {
             int count = adapter.ItemCount;
-            while (holders.Count > count) { RemoveView(holders[count].ItemView); holders[count].AdapterPosition = -1; holders.RemoveAt(count); }
             for (int i = 0; i < count; i++)
             {
-                if (i == holders.Count)
-                {
-                    var holder = adapter.OnCreateViewHolder(this, adapter.GetItemViewType(i));
-                    holders.Add(holder);
-                    AddView(holder.ItemView);
-                }
-                holders[i].AdapterPosition = i;
-                adapter.OnBindViewHolder(holders[i], i);
+                var holder = adapter.OnCreateViewHolder(this, 0);
+                holders.Add(holder);
+                AddView(holder.ItemView);
+                holder.AdapterPosition = i;
+                adapter.OnBindViewHolder(holder, i);
             }
         }
 
         public abstract class Adapter : Java.Lang.Object
         {
-            internal RecyclerView recycler;
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
-            public virtual int GetItemViewType(int position) => 0;
-            public void NotifyDataSetChanged() => recycler?.Bind();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -209,7 +149,6 @@ namespace Android.Support.V7.Widget
             protected ViewHolder(View itemView) { ItemView = itemView; }
             public View ItemView { get; }
             public int AdapterPosition { get; internal set; } = -1;
-            public int LayoutPosition => AdapterPosition;
             public int Position => AdapterPosition;
         }
 
@@ -223,8 +162,7 @@ namespace Android.Support.V7.Widget
 
     public class GridLayoutManager : LinearLayoutManager
     {
-        public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-        public int SpanCount { get; }
+        public GridLayoutManager(Context context, int spanCount) : base(context) { }
     }
 }
 
@@ -238,13 +176,10 @@ namespace Android.Support.Design.Widget
         public int TabCount => Tabs.Count;
         public int SelectedTabPosition { get; private set; } = -1;
         public Tab NewTab() => new Tab();
-        public Tab GetTabAt(int index) => index >= 0 && index < Tabs.Count ? Tabs[index] : null;
-        public void RemoveAllTabs() { Tabs.Clear(); SelectedTabPosition = -1; }
 
         /// <summary>Adds the tab; the first tab added is selected, as Android does.</summary>
         public void AddTab(Tab tab)
         {
-            tab.Position = Tabs.Count;
             Tabs.Add(tab);
             if (Tabs.Count == 1) Select(0);
         }
@@ -253,36 +188,25 @@ namespace Android.Support.Design.Widget
         {
             if (position == SelectedTabPosition) return;
             SelectedTabPosition = position;
-            TabSelected?.Invoke(this, new TabSelectedEventArgs(Tabs[position]));
-        }
-
-        internal override void AddChild(XElement element, LayoutInflater inflater)
-        {
-            if (element.Name.LocalName == "TabItem") AddTab(NewTab().SetText((string)element.Attribute(XNamespace.Get("http://schemas.android.com/apk/res/android") + "text")));
+            TabSelected?.Invoke(this, new TabSelectedEventArgs());
         }
 
         public sealed class Tab : Java.Lang.Object
         {
             public string Text { get; private set; }
-            public int Position { get; internal set; } = -1;
             public Tab SetText(string text) { Text = text; return this; }
         }
 
-        public class TabSelectedEventArgs : EventArgs
-        {
-            public TabSelectedEventArgs(Tab tab) { Tab = tab; }
-            public Tab Tab { get; }
-        }
+        public class TabSelectedEventArgs : EventArgs { }
     }
 
     public class Snackbar : Java.Lang.Object
     {
-        public const int LengthIndefinite = -2, LengthShort = -1, LengthLong = 0;
+        public const int LengthLong = 0;
         readonly string text;
         Snackbar(string text) { this.text = text; }
         public static Snackbar Make(View view, string text, int duration) => new Snackbar(text);
         public Snackbar SetAction(string text, View.IOnClickListener listener) => this;
-        public Snackbar SetAction(string text, Action<View> clickHandler) => this;
         public void Show() => Ui.Message("snackbar: " + text);
     }
 }

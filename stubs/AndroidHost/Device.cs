@@ -23,24 +23,24 @@ namespace AndroidHost
         public string DataDir { get; }
         public string PrintsDir => Path.Combine(DataDir, "prints");
         /// <summary>How long a command may keep the app busy before the screen is printed anyway.</summary>
-        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(30);
+        public TimeSpan Timeout { get; } = TimeSpan.FromSeconds(30);
         /// <summary>True once the app has ended (no activity left, JavaSystem.Exit, or a crash).</summary>
         public bool Ended => Ui.Ended;
 
         Device(string dataDir) { DataDir = dataDir; }
 
         /// <summary>
-        /// Starts the app (the assembly holding an [Activity(MainLauncher = true)] activity, found beside this program
-        /// unless given) with dataDir as its data folder, and waits until its launch is done. One device runs at a time;
+        /// Starts the app (the assembly holding an [Activity(MainLauncher = true)] activity, found beside this program)
+        /// with dataDir as its data folder, and waits until its launch is done. One device runs at a time;
         /// the app's own static fields (e.g. KOT.sqldata.dbPath) keep the data folder of the first start in this process.
         /// </summary>
-        public static Device Start(string dataDir = "device-data", Assembly app = null)
+        public static Device Start(string dataDir)
         {
             dataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(Path.Combine(dataDir, "prints"));
             Environment.SetEnvironmentVariable("HOME", dataDir);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dataDir);
-            app ??= FindApp() ?? throw new InvalidOperationException("no assembly with an [Activity(MainLauncher = true)] activity beside " + AppContext.BaseDirectory);
+            var app = FindApp() ?? throw new InvalidOperationException("no assembly with an [Activity(MainLauncher = true)] activity beside " + AppContext.BaseDirectory);
             var launcher = Types(app).First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Ui.Start(app, dataDir);
             Ui.StartActivity(new Intent(Application.Context, launcher));
@@ -226,7 +226,6 @@ namespace AndroidHost
         static string Tap(View view, string name)
         {
             if (!view.IsShown) return name + " is not visible";
-            if (!view.Enabled) return name + " is disabled";
             view.PerformClick();
             return null;
         }
