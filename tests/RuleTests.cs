@@ -61,6 +61,19 @@ namespace RestaurantBiz.Tests
         }
 
         [Fact]
+        public void Cart_header_pickers_show_the_choice_and_the_chair_goes_with_the_kot()
+        {
+            Start();
+            SetPrintType(2);
+            Do("tap btnKot", "row recyclelist 1", "row recyclelist 0 btnAdd", "tap btnviewcart");
+            Assert.Contains("txtTable T1\n", Do("tap txtTable", "row recyclelist 0 idRadio", "tap btnCancel"));
+            Assert.Contains("txtChair 4\n", Do("tap arrowChair", "row recyclelist 3 idRadio", "tap btnCancel"));
+            Assert.Contains("txtRoom 102\n", Do("tap txtRoom", "row recyclelist 1 idRadio", "tap btnCancel"));
+            Do("tap imgCartSave");
+            Assert.Equal(new[] { "2|4" }, Rows("select TableID, ChairID from tblOrder where InvID = 2"));
+        }
+
+        [Fact]
         public void Cash_desk_computes_the_bill_amount()
         {
             Start();
