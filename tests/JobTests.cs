@@ -75,6 +75,19 @@ namespace RestaurantBiz.Tests
         }
 
         [Fact]
+        public void Closing_the_print_preview_brings_back_the_tables()
+        {
+            Start();
+            Do("tap btnKot", "row recyclelist 0", "row recyclelist 0 btnAdd", "tap btnviewcart", "tap imgCartSave");
+            var screen = Do("tap btnClose");
+            Assert.Contains("txttableNames T3", screen);
+            Assert.DoesNotContain("Paneer Tikka", screen);
+            screen = Do("row recyclelist 2", "row recyclelist 0 btnAdd", "tap btnviewcart");
+            Assert.Contains("Table Name : T3", screen);
+            Assert.DoesNotContain("toast: Object reference", screen);
+        }
+
+        [Fact]
         public void Bill_is_saved_on_the_server_and_its_kots_leave_the_pending_list()
         {
             Start();

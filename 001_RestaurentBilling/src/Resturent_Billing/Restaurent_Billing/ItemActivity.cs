@@ -248,6 +248,7 @@ namespace Restaurent_Billing
                 flagvariable = 0;
                 mAdapter.ItemClick += MAdapter_ItemClick;
                 variables.dialog.Cancel();
+                bindtable();
             }
             else
             {
