@@ -34,6 +34,8 @@ namespace RestaurantBiz.Tests
             Assert.Contains("txtUserName [admin]", screen);
             Assert.Contains("txtPassword [admin]", screen);
             Assert.Contains("chkremember [x]", screen);
+            Assert.StartsWith("MainActivity", Do("tap chkremember", "tap btnLogin"));
+            Assert.Equal("", KOT.variables.prefs.GetString("password", null));
         }
 
         [Fact]
@@ -41,7 +43,11 @@ namespace RestaurantBiz.Tests
         {
             Start();
             SetPrintType(2);
-            Do("tap btnKot", "row recyclelist 2", "row recyclelist 0 btnplus", "row recyclelist 0", "row recyclelist 0 idCheck", "tap btnCancel");
+            Do("tap btnKot", "row recyclelist 2");
+            Assert.Contains("type Special Instruction", Do("type txtitemname li", "row recyclelist 0"));
+            Assert.Contains("txtItemname Chicken Biryani", Do("tap btnCancel", "type txtitemname"));
+            Assert.Contains("edtQty [1]", Do("type edtQty", "row recyclelist 0 btnAdd", "row recyclelist 0 btnplus"));
+            Do("row recyclelist 0 btnplus", "row recyclelist 0", "row recyclelist 0 idCheck", "tap btnCancel");
             Assert.Contains("toast: 1 Items has been added to cart", Do("row recyclelist 0 btnAdd"));
             Assert.Contains("toast: 2 Items has been added to cart", Do("row recyclelist 1 btnAdd"));
             var cart = Do("tap btnviewcart");
@@ -97,7 +103,7 @@ namespace RestaurantBiz.Tests
             Assert.Contains("txtOrder Order No      : 2", bill);
             Assert.Contains("txtTotal Total Amt : 520.00", bill);
             Assert.Contains("txtItemname Chicken Biryani", bill);
-            Do("tap imgCartSave", "type txtDiscPer 10", "tap btnCancel");
+            Do("tap imgCartSave", "type txtDiscPer 10", "type txtCashDiscount", "type txtOtherExpense", "tap btnCancel");
             Assert.Equal(new[] { "2|CASH|468|52|468|1" }, Rows("select AutoNum, MOP, GrossAmt, Discount, BillAmt, KOTID from tblSales where InvID = 2"));
             Assert.Equal(new[] { "3|2|200|400", "4|4|30|120" }, Rows("select ItemID, Qty, Rate, Amount from tblSalesItem where InvID = 2 order by ItemID"));
             Assert.Equal(new[] { "1" }, Rows("select Processed from tblOrder where InvID = 1"));
@@ -114,6 +120,7 @@ namespace RestaurantBiz.Tests
             Do("tap btnTableShift", "row recyclelist 0", "row recyclelist 0 idRadio");
             Assert.Contains("toast: All the KOTs from  T2' were transferred to  T1", Do("tap btnCancel"));
             Assert.Equal(new[] { "1" }, Rows("select TableID from tblOrder where InvID = 1"));
+            Assert.Contains("type Select the table to shift", Do("row recyclelist 0"));
         }
 
         [Fact]

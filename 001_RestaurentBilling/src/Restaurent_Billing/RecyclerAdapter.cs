@@ -256,6 +256,7 @@ namespace Restaurent_Billing
                 else if(variables.mHeading== "tablemerge")
                 {
                     checkTableselect.Visibility = ViewStates.Visible;
+                    checkTableselect.Click += (e, z) => sqliteData.sdataItem[Position].ccid = checkTableselect.Checked ? "1" : "0";
                 }
                 else
                 {
@@ -280,7 +281,7 @@ namespace Restaurent_Billing
                     && variables.mHeading != "tableshift" && variables.mHeading !="tablemerge")
                 {
                     ImgPlus.Click += (e, z) => {
-                        int qty = Convert.ToInt16(txtQty.Text) + 1;
+                        int qty = Convert.ToInt16(txtQty.Text == "" ? "0" : txtQty.Text) + 1;
 
                         if (qty > 0)
                         {
@@ -289,7 +290,7 @@ namespace Restaurent_Billing
                     };
 
                     ImgMinus.Click += (e, z) => {
-                        int qty = Convert.ToInt16(txtQty.Text) - 1;
+                        int qty = Convert.ToInt16(txtQty.Text == "" ? "0" : txtQty.Text) - 1;
 
                         if (qty > 0)
                         {
@@ -297,6 +298,8 @@ namespace Restaurent_Billing
                         }
                     };
                     btnAdd.Click += (e, z) => {
+                        if (txtQty.Text == "")
+                            return;
                         string sqliteResult = sqliteData.inserttotemptable(Convert.ToInt16(sqliteData.sdataItem[Position].Id), variables.mTableID, Convert.ToInt16(txtQty.Text), Convert.ToDecimal(sqliteData.sdataItem[Position].ccid), sqliteData.sdataItem[Position].Name);
                         txtQty.Text = "1";
                         Android.Widget.Toast.MakeText(itemView.Context, ""+sqliteResult + " Items has been added to cart", ToastLength.Short).Show();

@@ -171,9 +171,9 @@ namespace Restaurent_Billing
                             string username = txtUsername.Text.ToString();
                             string pass = txtPassword.Text.ToString();
                             string waiterName = KOT.variables.mWaiter;
-                            //save username and password in shared preferences
+                            //save username, and the password only when it is to be remembered, in shared preferences
                             KOT.variables.prefs.Edit().PutString("uname", username).Commit();
-                            KOT.variables.prefs.Edit().PutString("password", pass).Commit();
+                            KOT.variables.prefs.Edit().PutString("password", chkremember.Checked ? pass : "").Commit();
                             if (chkremember.Checked)
                             {
                                 KOT.variables.prefs.Edit().PutString("loginremember", "1").Commit();
@@ -190,6 +190,7 @@ namespace Restaurent_Billing
                 catch (Exception ex)
                 {
                     string error = ex.Message;
+                    Toast.MakeText(this, error, ToastLength.Long).Show();
                 }
             });
         }

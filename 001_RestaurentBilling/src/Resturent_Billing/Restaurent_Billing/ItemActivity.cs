@@ -138,9 +138,12 @@ namespace Restaurent_Billing
                 mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
                 recyclelist.SetAdapter(mAdapter);
                 recyclelist.SetItemViewCacheSize(10000);
+                mAdapter.ItemClick += MAdapter_ItemClick;
                 variables.mSearchItemName = false;
                 variables.mSearchtext = "";
             }
+            else
+                binditem();
         }
 
         private void BtnMergeTable_Click(object sender, EventArgs e)
@@ -148,7 +151,7 @@ namespace Restaurent_Billing
             variables.mmergetableids = "";
             for (int z = 0; z <= sqliteData.sdataItem.Count - 1; z++)
             {
-                if (((RecyclerAdapterViewHolder)recyclelist.FindViewHolderForAdapterPosition(z)).checkTableselect.Checked)
+                if (sqliteData.sdataItem.ElementAt(z).ccid == "1")
                 variables.mmergetableids = variables.mmergetableids + "," + sqliteData.sdataItem.ElementAt(z).InstructionID;
             }
             popup("tablemerge");
@@ -785,7 +788,7 @@ namespace Restaurent_Billing
         {            
             try
             {
-                sqliteData.syncsale(variables.mServerName, variables.mCompanyCode, variables.mSaleVchTypeID, variables.mUserName, spinner.SelectedItem.ToString(), Convert.ToDecimal(txtDiscAmt.Text), Convert.ToDecimal(txtDiscPer.Text), Convert.ToDecimal(gross), Convert.ToDecimal(txtBillAmt.Text), Convert.ToDecimal(txtCashDiscount.Text), Convert.ToDecimal(txtOtherExpense.Text));
+                sqliteData.syncsale(variables.mServerName, variables.mCompanyCode, variables.mSaleVchTypeID, variables.mUserName, spinner.SelectedItem.ToString(), Convert.ToDecimal(txtDiscAmt.Text), Convert.ToDecimal(discper), Convert.ToDecimal(gross), Convert.ToDecimal(txtBillAmt.Text), Convert.ToDecimal(cashdiscount), Convert.ToDecimal(otherexpenses));
                 if (variables.mPrintType == "network")
                 {
                     print("printbill");
@@ -818,6 +821,7 @@ namespace Restaurent_Billing
                     mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
                     recyclelist.SetAdapter(mAdapter);
                     recyclelist.SetItemViewCacheSize(10000);
+                    mAdapter.ItemClick += MAdapter_ItemClick;
                 }
             }
             catch (Exception ex)
