@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
 using Xunit;
 
 namespace RestaurantBiz.Tests
@@ -22,6 +24,9 @@ namespace RestaurantBiz.Tests
             foreach (var (table, count) in new[] { ("TABLEITEM", 5), ("TABLETABLE", 4), ("TABLECATEGORY", 3), ("TABLEVOUCHER", 2), ("TABLEUSER", 2),
                 ("TABLEWAITER", 2), ("TABLESPLINSTRUCTION", 3), ("TABLEPRICELIST", 2), ("TABLEROOM", 2) })
                 Assert.Equal(count, Local("select count(*) from " + table));
+            // The sync's readers are closed: their connections go back to the pools (startup and company), not one each.
+            Assert.InRange(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.LocalEndPoint.Port == server.Port && c.State == TcpState.Established), 1, 2);
         }
 
         [Fact]
@@ -97,6 +102,8 @@ namespace RestaurantBiz.Tests
         public void Bill_is_saved_on_the_server_and_its_kots_leave_the_pending_list()
         {
             Start();
+            Rows("update tblOrder set InvID = 40000 where InvID = 1");
+            Rows("update tblOrderItem set InvID = 40000 where InvID = 1");
             Assert.Contains("txttableNames T2", Do("tap btnBill"));
             Assert.Contains("idCheck [x]", Do("row recyclelist 0"));
             var bill = Do("tap btnCancel");
@@ -104,9 +111,9 @@ namespace RestaurantBiz.Tests
             Assert.Contains("txtTotal Total Amt : 520.00", bill);
             Assert.Contains("txtItemname Chicken Biryani", bill);
             Do("tap imgCartSave", "type txtDiscPer 10", "type txtCashDiscount", "type txtOtherExpense", "tap btnCancel");
-            Assert.Equal(new[] { "2|CASH|468|52|468|1" }, Rows("select AutoNum, MOP, GrossAmt, Discount, BillAmt, KOTID from tblSales where InvID = 2"));
+            Assert.Equal(new[] { "2|CASH|468|52|468|40000" }, Rows("select AutoNum, MOP, GrossAmt, Discount, BillAmt, KOTID from tblSales where InvID = 2"));
             Assert.Equal(new[] { "3|2|200|400", "4|4|30|120" }, Rows("select ItemID, Qty, Rate, Amount from tblSalesItem where InvID = 2 order by ItemID"));
-            Assert.Equal(new[] { "1" }, Rows("select Processed from tblOrder where InvID = 1"));
+            Assert.Equal(new[] { "1" }, Rows("select Processed from tblOrder where InvID = 40000"));
             var screen = Do("tap btnPrint");
             Assert.Contains("printed: Net Amount : 468", screen);
             Assert.Contains("toast: All the KOT has been processed", screen);
@@ -117,9 +124,11 @@ namespace RestaurantBiz.Tests
         public void Table_shift_moves_the_kot_to_the_chosen_table()
         {
             Start();
+            Rows("update tblOrder set InvID = 40000 where InvID = 1");
+            Rows("insert into tblOrder(InvNo, AutoNum, VchTypeID, TableID, Processed, Cancelled) values('K9', 9, 1, 2, 0, 0)");
             Do("tap btnTableShift", "row recyclelist 0", "row recyclelist 0 idRadio");
             Assert.Contains("toast: All the KOTs from  T2' were transferred to  T1", Do("tap btnCancel"));
-            Assert.Equal(new[] { "1" }, Rows("select TableID from tblOrder where InvID = 1"));
+            Assert.Equal(new[] { "1", "1" }, Rows("select TableID from tblOrder"));
             Assert.Contains("type Select the table to shift", Do("row recyclelist 0"));
         }
 

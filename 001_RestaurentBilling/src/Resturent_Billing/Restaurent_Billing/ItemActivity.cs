@@ -699,7 +699,7 @@ namespace Restaurent_Billing
                 {
                     foreach (var id in variables.mmergetableids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        variables.mInvId = Convert.ToInt16(id);
+                        variables.mInvId = Convert.ToInt32(id);
                         updatetable();
                     }
                 }
@@ -964,7 +964,7 @@ namespace Restaurent_Billing
                         {
                             variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id.ToString());
                             variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name.ToString();
-                            variables.mInvId =Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).InstructionID.ToString());
+                            variables.mInvId =Convert.ToInt32(sqliteData.sdataItem.ElementAt(e.Position).InstructionID.ToString());
                             popup("tableshift");
                         }
                         else {

@@ -119,7 +119,7 @@ namespace KOT
 			execute("DROP PROCEDURE [dbo].[sp_ReadMaxNO]");
 			execute("CREATE PROCEDURE [dbo].[sp_ReadMaxNO] AS BEGIN " +
 
-			"	select isnull(max(sortnumber),0) as orderno ,isnull(vchtypeid,0) as vchtypeid from tblOrder group by vchtypeid END");
+			"	select isnull(max(sortnumber),0) as orderno ,(select isnull(max(AutoNum),0) from tblSales s where s.VchTypeID=o.VchTypeID) as BillNo ,isnull(vchtypeid,0) as vchtypeid from tblOrder o group by vchtypeid END");
 
 			execute("DROP PROCEDURE [dbo].[sp_ReadLogin]");
 			execute("CREATE PROCEDURE [dbo].[sp_ReadLogin] @clientID varchar(100) AS BEGIN " +
@@ -162,7 +162,7 @@ namespace KOT
 	"	AS" +
 	"	BEGIN" +
 	"	update tblorder set tableid = @tableid" +
-	"	where invid = @invid END");
+	"	where tableid = (select tableid from tblorder where invid = @invid) and isnull(processed,0)<>1 and isnull(cancelled,0)<>1 END");
 		}
 		public static void dcsstartup(string clientID)
 		{
@@ -218,7 +218,7 @@ namespace KOT
 			try
 			{
 				string constring = "Data Source=" + variables.mServerName + ";Initial Catalog=" + variables.mCompanyCode + ";User ID=sa;Password=YOUR_PASSWORD";
-				SqlConnection scon = new SqlConnection(constring);
+				using SqlConnection scon = new SqlConnection(constring);
 
 				SqlCommand scom = new SqlCommand(query);
 				scom.Connection = scon;
@@ -239,7 +239,7 @@ namespace KOT
 
 				string constring = "Data Source=" + variables.mServerName + ";Initial Catalog=" + variables.mCompanyCode + ";User ID=sa;Password=YOUR_PASSWORD";
 
-				SqlConnection scon = new SqlConnection(constring);
+				using SqlConnection scon = new SqlConnection(constring);
 
 				SqlCommand scom = new SqlCommand(sp);
 				for (int j = 0; j < param.Length; j++)
@@ -265,7 +265,7 @@ namespace KOT
 			{
 				string constring = "Data Source=" + variables.mServerName + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
 				
-				SqlConnection scon = new SqlConnection(constring);
+				using SqlConnection scon = new SqlConnection(constring);
 
 				SqlCommand scom = new SqlCommand(query);
 				scom.Connection = scon;
@@ -356,6 +356,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadItem","","");
+				using (dr1)
 				while(dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -380,6 +381,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadTable", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -403,6 +405,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadRoom", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -424,6 +427,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadCategory", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -445,6 +449,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadVoucher", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -484,6 +489,7 @@ namespace KOT
 				variables.mServerName = serverName;
 				variables.mClientID = clienId;
 				 dr1 = readstartup("sp_ReadLogin", clienId);
+				using (dr1)
 				while (dr1.Read())
 				{
 					sdataCompany.Add(new spinnerdata()
@@ -508,6 +514,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadUser", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -534,6 +541,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadMaxNO", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -556,6 +564,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadWaiter", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -577,6 +586,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadSpecialInstruction", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -598,6 +608,7 @@ namespace KOT
 			try
 			{
 				dr1 = read("sp_ReadPriceList", "", "");
+				using (dr1)
 				while (dr1.Read())
 				{
 					sqliteData.sqliteCommand(
@@ -629,6 +640,7 @@ namespace KOT
 				else
 					sqliteData.sdataTable.Clear();
 				List<string> lst = new List<string> { };
+				using (dr1)
 				while (dr1.Read())
 				{
 					if (tableID == "0")
@@ -651,7 +663,7 @@ namespace KOT
 					{
 						sqliteData.sdataTable.Add(new spinnerdata()
 						{
-							Id = Convert.ToInt16(dr1["InvID"].ToString()),
+							Id = Convert.ToInt32(dr1["InvID"].ToString()),
 							Name = (dr1["InVNo"].ToString()),
 							PriceListID = "",
 							ccid = "",
@@ -676,6 +688,7 @@ namespace KOT
 				string[] param = { "@tableID", "@ChairID", "@VchTypeID", "@WaiterID","@parameter","@ccid" };
 				string[] values = { InvID, "", "", "","KOTITEMS", variables.mPrimaryCCIDs };
 				dr1 = sqldata.readwithparameter("sp_ReadPendingKOT", param, values);
+				using (dr1)
 				while (dr1.Read())
 				{
 					var p = new spinnerdata()
@@ -689,7 +702,7 @@ namespace KOT
 						MRP = Convert.ToDouble(dr1["MRP"].ToString()),
 						PRate = Convert.ToDouble(dr1["PRate"].ToString()),
 						OriginalRate = Convert.ToDouble(dr1["originalrate"].ToString()),
-						blncessOnTax = Convert.ToBoolean(0),
+						blncessOnTax = Convert.ToBoolean(Convert.ToInt16(dr1["blncessontax"].ToString())),
 						RateInclusive = Convert.ToInt16(dr1["rateinclusive"].ToString()),
 						ITaxableAmt = Convert.ToDouble(dr1["itaxableamount"].ToString()),
 						InetAmt = Convert.ToDouble(dr1["total"].ToString())

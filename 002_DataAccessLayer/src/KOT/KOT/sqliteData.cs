@@ -305,10 +305,16 @@ namespace KOT
 			text.AppendLine("Total Amt : " + totalamt.ToString("#0.00"));
 			BluetoothDevice printer = BluetoothAdapter.DefaultAdapter.BondedDevices.First();
 			BluetoothSocket socket = printer.CreateRfcommSocketToServiceRecord(UUID.FromString("00001101-0000-1000-8000-00805f9b34fb"));
-			await socket.ConnectAsync();
-			byte[] bytes = Encoding.ASCII.GetBytes(text.ToString());
-			await socket.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-			socket.Close();
+			try
+			{
+				await socket.ConnectAsync();
+				byte[] bytes = Encoding.ASCII.GetBytes(text.ToString());
+				await socket.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+			}
+			finally
+			{
+				socket.Close();
+			}
 		}
 	}
 }
