@@ -275,7 +275,7 @@ namespace KOT
 			}
 			catch (Exception ex)
 			{
-				variables.v = ex.Message;
+				variables.mErrorMessage = ex.Message;
 			}
 		}
 		public static SqlDataReader readquery(string s)
@@ -345,7 +345,7 @@ namespace KOT
 			}
 			catch (Exception ex)
 			{
-				variables.v = ex.Message;
+				variables.mErrorMessage = ex.Message;
 			}
 			return dr;
 

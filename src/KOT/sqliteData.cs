@@ -38,7 +38,7 @@ namespace KOT
 			return (ids ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		private static string q(string value)
+		private static string quote(string value)
 		{
 			return "'" + (value ?? "").Replace("'", "''") + "'";
 		}
@@ -248,7 +248,7 @@ namespace KOT
 						var items = cart(db, variables.mTableID);
 						decimal gross = items.Sum(i => Convert.ToDecimal(i.qty) * Convert.ToDecimal(i.Rate));
 						int invId = insertid("insert into tblOrder(InvNo,AutoNum,InvDate,VchTypeID,TableID,ChairID,WaiterID,ccid,PLID,GrossAmt,BillAmt,Processed,Cancelled,SortNumber) values(" +
-							q(invNo) + "," + autonum + ",getdate()," + variables.mkotVchTypeID + "," + variables.mTableID + "," + variables.mChairID + "," +
+							quote(invNo) + "," + autonum + ",getdate()," + variables.mkotVchTypeID + "," + variables.mTableID + "," + variables.mChairID + "," +
 							variables.mUserID + "," + variables.mCCID + "," + variables.mPricelistID + "," + gross + "," + gross + ",0,0," + autonum + ")");
 						var order = new TABLEORDER() { InvNo = invNo, AutoNum = autonum, InvDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), VchType = variables.mkotVchTypeID, TableID = variables.mTableID, GrossAmt = gross, BillAmt = gross, ccid = variables.mCCID, PLid = variables.mPricelistID, ROWCOUNT = items.Count };
 						db.Insert(order);
@@ -256,7 +256,7 @@ namespace KOT
 						{
 							decimal amount = Convert.ToDecimal(i.qty) * Convert.ToDecimal(i.Rate);
 							sqldata.execute("insert into tblOrderItem(InvID,ItemID,Qty,Rate,OriginalRate,blnCessOnTax,RateInclusive,ITaxableAmount,SplInstruction,SplInstructionID) values(" +
-								invId + "," + i.ItemId + "," + i.qty + "," + i.Rate + "," + i.Rate + ",0,0," + amount + "," + q(i.Instruction) + "," + q(i.InstructionID) + ")");
+								invId + "," + i.ItemId + "," + i.qty + "," + i.Rate + "," + i.Rate + ",0,0," + amount + "," + quote(i.Instruction) + "," + quote(i.InstructionID) + ")");
 							db.Insert(new TABLEORDERITEM() { InvID = order.id, InvNo = invNo, ItemId = Convert.ToInt32(i.ItemId), ItemName = i.ItemName, Qty = Convert.ToInt32(i.qty), Rate = Convert.ToDecimal(i.Rate), OriginalRate = Convert.ToDecimal(i.Rate), SRate = Convert.ToDecimal(i.Rate), InstructionID = i.InstructionID, Instruction = i.Instruction, Amount = amount, ITaxableAmount = amount, INetAmount = amount });
 						}
 						db.Execute("delete from TABLETEMP where TableID = ?", variables.mTableID.ToString());
@@ -265,7 +265,7 @@ namespace KOT
 				}
 				catch (Exception ex)
 				{
-					variables.v = ex.Message;
+					variables.mErrorMessage = ex.Message;
 				}
 			});
 		}
@@ -277,15 +277,15 @@ namespace KOT
 				int autonum = Convert.ToInt32(voucher(db, saleVchTypeId).BillNo) + 1;
 				string kotIds = variables.mKOTIDs.Trim(',');
 				int invId = insertid("insert into tblSales(InvNo,AutoNum,InvDate,VchTypeID,MOP,SalesMan,GrossAmt,Discount,DiscPer,CashDiscount,OtherExpense,BillAmt,TableID,KOTID,Cancelled) values(" +
-					q(autonum.ToString()) + "," + autonum + ",getdate()," + saleVchTypeId + "," + q(mop) + "," + q(userName) + "," + gross + "," + discAmt + "," + discPer + "," +
-					cashDiscount + "," + otherExpense + "," + billAmt + "," + variables.mTableID + "," + q(kotIds) + ",0)");
+					quote(autonum.ToString()) + "," + autonum + ",getdate()," + saleVchTypeId + "," + quote(mop) + "," + quote(userName) + "," + gross + "," + discAmt + "," + discPer + "," +
+					cashDiscount + "," + otherExpense + "," + billAmt + "," + variables.mTableID + "," + quote(kotIds) + ",0)");
 				var sale = new TABLESALES() { InvNo = autonum.ToString(), AutoNum = autonum, InvDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), VchTypeID = saleVchTypeId, MOP = mop, SalesMan = userName, GrossAmt = gross.ToString(), Discount = discAmt.ToString(), DiscPer = Convert.ToInt32(discPer), CashDiscount = cashDiscount, OtherExpense = otherExpense.ToString(), BillAmt = billAmt.ToString(), TableID = variables.mTableID, KOTID = kotIds };
 				db.Insert(sale);
 				foreach (var i in sdataKOTItem)
 				{
 					decimal amount = Convert.ToDecimal(i.PriceListID) * Convert.ToDecimal(i.ccid);
 					sqldata.execute("insert into tblSalesItem(InvID,ItemID,Qty,Rate,Amount,SplInstruction,SplInstructionID) values(" +
-						invId + "," + i.Id + "," + i.PriceListID + "," + i.ccid + "," + amount + "," + q(i.Instruction) + "," + q(i.InstructionID) + ")");
+						invId + "," + i.Id + "," + i.PriceListID + "," + i.ccid + "," + amount + "," + quote(i.Instruction) + "," + quote(i.InstructionID) + ")");
 					db.Insert(new TABLESALESITEM() { InvID = sale.id, ItemID = i.Id, Qty = Convert.ToInt32(i.PriceListID), Rate = Convert.ToDecimal(i.ccid), Amount = amount, MRP = (decimal)i.MRP, PRate = (decimal)i.PRate, OriginalRate = (decimal)i.OriginalRate, RateInclusive = i.RateInclusive, ITaxableAmount = (decimal)i.ITaxableAmt, INetAmount = (decimal)i.InetAmt, splInstruction = i.Instruction });
 				}
 				sqldata.execute("update tblOrder set Processed=1 where InvID in (" + kotIds + ")");

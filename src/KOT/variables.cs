@@ -45,7 +45,7 @@ namespace KOT
         public static string mPrintType;
         public static int mInvId;
         public static Dialog dialog;
-        public static string v = "0";
+        public static string mErrorMessage = "0";
         public static string mWaiter = "W";
         public static bool mblnhalfsave;
         public static string mInstructionIdCollection = "";

@@ -39,8 +39,8 @@ namespace Restaurent_Billing
         private RadioAdapter1 mAdapter;
         Support.RecyclerView recyclelist;
         Support.RecyclerView.LayoutManager mLayoutManager;
-        private string z = "";
-        int flag = 0;
+        private string encodedPassword = "";
+        int backPresses = 0;
 
       
         ProgressDialog progressDialog;
@@ -125,9 +125,9 @@ namespace Restaurent_Billing
 
         public override void OnBackPressed()
         {         
-            flag = flag + 1;
+            backPresses = backPresses + 1;
 
-            if (flag == 2)
+            if (backPresses == 2)
             {
                 
                 Java.Lang.JavaSystem.Exit(0);
@@ -159,13 +159,13 @@ namespace Restaurent_Billing
 
                         if (txtPassword.Text.ToString() == "admin")
 
-                            z = "admin";
+                            encodedPassword = "admin";
                         else
-                        decript(txtPassword.Text.ToUpper());
+                        encodePassword(txtPassword.Text.ToUpper());
 
 
-                        Boolean login = KOT.sqliteData.fetchUserDetails(txtUsername.Text, z);
-                        z = "";
+                        Boolean login = KOT.sqliteData.fetchUserDetails(txtUsername.Text, encodedPassword);
+                        encodedPassword = "";
                         if (login)
                         {
                             string username = txtUsername.Text.ToString();
@@ -195,13 +195,13 @@ namespace Restaurent_Billing
             });
         }
 
-        public  void decript(string word)
+        public  void encodePassword(string word)
         {
             Byte[] originalBytes = System.Text.Encoding.ASCII.GetBytes(word);
             for (int i = 0; i < originalBytes.Length; i++)
             {
 
-                z = z + originalBytes[i].ToString();
+                encodedPassword = encodedPassword + originalBytes[i].ToString();
             }
         }
              

@@ -43,7 +43,7 @@ namespace Restaurent_Billing
         Spinner spinner;
         Button btnhalfsave;
         public static Button btnMergeTable;
-        int flagvariable = 0, checkedkot;
+        int itemClicks = 0, checkedkot;
         LinearLayout content;
         AlertDialog.Builder builder;
         ListView ls;
@@ -184,7 +184,7 @@ namespace Restaurent_Billing
                 var linkot = (LinearLayout)view.FindViewById(Resource.Id.linkot);
                 var linlblinfo = (LinearLayout)view.FindViewById(Resource.Id.linlblinfo);
                 var txtCompany = (TextView)view.FindViewById(Resource.Id.txtBillCompany);
-                var txtTableno = (TextView)view.FindViewById(Resource.Id.txtBillOrder);
+                var txtBillOrderNo = (TextView)view.FindViewById(Resource.Id.txtBillOrder);
                 var txtBillTableName = (TextView)view.FindViewById(Resource.Id.txtBillTableName);
                 var txtTotal = (TextView)view.FindViewById(Resource.Id.txtBillTotal);
                 var recbill = (RecyclerView)view.FindViewById(Resource.Id.recBill);
@@ -213,7 +213,7 @@ namespace Restaurent_Billing
                     linkot.Visibility = ViewStates.Gone;
                     linlblinfo.Visibility = ViewStates.Visible;
                     txtCompany.Text = variables.mCompanyName;
-                    txtTableno.Text = txtOrderNo.Text;
+                    txtBillOrderNo.Text = txtOrderNo.Text;
                     txtBillTableName.Text = "Table Name : " + variables.mTableName;
                     txtTotal.Text = "Total Amt : " + sqliteData.totalamt.ToString("#0.00");
                     txtgross.Text = txtgross.Text + gross.ToString();
@@ -248,7 +248,7 @@ namespace Restaurent_Billing
                 sqliteData.readItemData("kot", variables.mPrimaryCCIDs);
                 recyclelist.SetAdapter(mAdapter);
                 recyclelist.SetItemViewCacheSize(10000);
-                flagvariable = 0;
+                itemClicks = 0;
                 mAdapter.ItemClick += MAdapter_ItemClick;
                 variables.dialog.Cancel();
                 bindtable();
@@ -291,7 +291,7 @@ namespace Restaurent_Billing
                 sqliteData.readItemData("kot", variables.mPrimaryCCIDs);
                 recyclelist.SetAdapter(mAdapter);
                 recyclelist.SetItemViewCacheSize(10000);
-                flagvariable = 0;
+                itemClicks = 0;
                 mAdapter.ItemClick += MAdapter_ItemClick;
                 variables.dialog.Cancel();
                 bindtable();
@@ -328,7 +328,7 @@ namespace Restaurent_Billing
             mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
             recyclelist.SetAdapter(mAdapter);
             recyclelist.SetItemViewCacheSize(10000);
-            flagvariable = 0;
+            itemClicks = 0;
             mAdapter.ItemClick += MAdapter_ItemClick;
         }
 
@@ -359,7 +359,7 @@ namespace Restaurent_Billing
                     mAdapter = new RecyclerAdapter(sqldata.sdataItem);
                     recyclelist.SetAdapter(mAdapter);
                     recyclelist.SetItemViewCacheSize(10000);
-                    flagvariable = 0;
+                    itemClicks = 0;
                     mAdapter.ItemClick += MAdapter_ItemClick;
                 }
                 else
@@ -411,7 +411,7 @@ namespace Restaurent_Billing
                     mAdapter = new RecyclerAdapter(sqldata.sdataItem);
                     recyclelist.SetAdapter(mAdapter);
                     recyclelist.SetItemViewCacheSize(10000);
-                    flagvariable = 0;
+                    itemClicks = 0;
                     mAdapter.ItemClick += MAdapter_ItemClick;
                 }
                 else
@@ -487,11 +487,11 @@ namespace Restaurent_Billing
             }
             variables.dialog = builder.Create();
             variables.dialog = builder.Show();
-            flagvariable = 0;
+            itemClicks = 0;
             isShown = true;
             var btncancel = (Button)view.FindViewById(Resource.Id.btnCancel);
             btnhalfsave = (Button)view.FindViewById(Resource.Id.btnSave);
-            var txttablename = (TextView)view.FindViewById(Resource.Id.type);
+            var txtcaption = (TextView)view.FindViewById(Resource.Id.type);
             txtDiscPer = (EditText)view.FindViewById(Resource.Id.txtDiscPer);
             txtDiscAmt = (EditText)view.FindViewById(Resource.Id.txtDiscAmt);
             txtOtherExpense = (EditText)view.FindViewById(Resource.Id.txtOtherExpense);
@@ -504,42 +504,42 @@ namespace Restaurent_Billing
             RecyclerView recyclelist = (RecyclerView)view.FindViewById(Resource.Id.recyclelist);
             if (name == "Table")
             {
-                txttablename.Text = "Select Table";
+                txtcaption.Text = "Select Table";
                 popupadapter = new RadioAdapter1(sqliteData.sdataTable, "TABLE");
             }
             else if (name == "Room")
             {
-                txttablename.Text = "Select Room";
+                txtcaption.Text = "Select Room";
                 popupadapter = new RadioAdapter1(sqliteData.sdataRoom, "ROOM");
             }
             else if (name == "Chair")
             {
-                txttablename.Text = "Select Chair";
+                txtcaption.Text = "Select Chair";
                 popupadapter = new RadioAdapter1(sqliteData.sdataChair, "CHAIR");
             }
             else if (name == "Instruction")
             {
-                txttablename.Text = "Special Instruction";
+                txtcaption.Text = "Special Instruction";
                 btncancel.Text = "OK";
                 popupadapter = new RadioAdapter1(sqliteData.getInstruction(), "INSTRUCTION");                    
             }
             else if (name == "sales")
             {
-                txttablename.Text = "Pending KOT";
+                txtcaption.Text = "Pending KOT";
                 btncancel.Text = "Bill";
                 sqldata.readItemData(variables.mTableID.ToString(), "", "", "", variables.mPrimaryCCIDs);
                 popupadapter = new RadioAdapter1(sqliteData.sdataTable, "SALES");
             }
             else if (name == "tableshift")
             {
-                txttablename.Text = "Select the table to shift";
+                txtcaption.Text = "Select the table to shift";
                 btncancel.Text = "Shift Table";
                 sqliteData.readItemData("kot", variables.mPrimaryCCIDs);
                 popupadapter = new RadioAdapter1(sqliteData.sdataTable, "tableshift");
             }
             else if (name == "tablemerge")
             {
-                txttablename.Text = "Select the table to merge";
+                txtcaption.Text = "Select the table to merge";
                 btncancel.Text = "Merge Table";                
                 sqliteData.readItemData("mergetable", variables.mmergetableids);
                 popupadapter = new RadioAdapter1(sqliteData.sdataTable, "tablemerge");
@@ -547,13 +547,13 @@ namespace Restaurent_Billing
 
             if (name.ToUpper() == "BILL")
             {
-                txttablename.Text = "Cash Desk";
+                txtcaption.Text = "Cash Desk";
                 btncancel.Text = "Save";
                 lincashsesk.Visibility = ViewStates.Visible;
                 recyclelist.Visibility = ViewStates.Gone;
                 btnhalfsave.Visibility = ViewStates.Visible;
-                string[] blank = { "CASH", "CREDIT", "CARD", "MIXED" };
-                ArrayAdapter adapter = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, blank);
+                string[] paymentModes = { "CASH", "CREDIT", "CARD", "MIXED" };
+                ArrayAdapter adapter = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, paymentModes);
                 spinner.Adapter = adapter;
                 calc();
             }
@@ -741,10 +741,10 @@ namespace Restaurent_Billing
                 {
                     for (int z = 0; z < sqliteData.sdataTable.Count; z++)
                     {
-                        string id = sqliteData.sdataTable.ElementAt(z).Name.ToString();
-                        if (MainActivity.tablename == id)
+                        string name = sqliteData.sdataTable.ElementAt(z).Name.ToString();
+                        if (MainActivity.tablename == name)
                         {
-                            txtTable.Text = id;
+                            txtTable.Text = name;
                             break;
                         }
                     }
@@ -772,7 +772,7 @@ namespace Restaurent_Billing
                 mAdapter = new RecyclerAdapter(sqliteData.sdataKOTItem);
                 recyclelist.SetAdapter(mAdapter);
                 recyclelist.SetItemViewCacheSize(10000);
-                flagvariable = 0;
+                itemClicks = 0;
                 mAdapter.ItemClick += MAdapter_ItemClick;
             }
             else
@@ -866,7 +866,7 @@ namespace Restaurent_Billing
             mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
             recyclelist.SetAdapter(mAdapter);
             recyclelist.SetItemViewCacheSize(10000);
-            flagvariable = 0;
+            itemClicks = 0;
             mAdapter.ItemClick += MAdapter_ItemClick;
         }
         public static void bind()
@@ -948,16 +948,16 @@ namespace Restaurent_Billing
             mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
             recyclelist.SetAdapter(mAdapter);
             recyclelist.SetItemViewCacheSize(10000);
-            flagvariable = 0;
+            itemClicks = 0;
             mAdapter.ItemClick += MAdapter_ItemClick;
         }
         private void MAdapter_ItemClick(object sender, RecyclerAdapterClickEventArgs e)
         {
             try
             {
-                if (flagvariable == 0)
+                if (itemClicks == 0)
                 {
-                    flagvariable++;
+                    itemClicks++;
                     if (variables.mHeading == "sales" || variables.mHeading == "tableshift")
                     {
                         if (variables.mHeading == "tableshift")
@@ -987,7 +987,7 @@ namespace Restaurent_Billing
                         mAdapter = new RecyclerAdapter(sqliteData.sdataItem);
                         recyclelist.SetAdapter(mAdapter);
                         recyclelist.SetItemViewCacheSize(10000);
-                        flagvariable = 0;
+                        itemClicks = 0;
                         mAdapter.ItemClick += MAdapter_ItemClick;
                     }
                     else

@@ -256,7 +256,7 @@ namespace Restaurent_Billing
                 else if(variables.mHeading== "tablemerge")
                 {
                     checkTableselect.Visibility = ViewStates.Visible;
-                    checkTableselect.Click += (e, z) => sqliteData.sdataItem[Position].ccid = checkTableselect.Checked ? "1" : "0";
+                    checkTableselect.Click += (sender, e) => sqliteData.sdataItem[Position].ccid = checkTableselect.Checked ? "1" : "0";
                 }
                 else
                 {
@@ -280,7 +280,7 @@ namespace Restaurent_Billing
                     && variables.mHeading != "print" && variables.mHeading != "printbill"
                     && variables.mHeading != "tableshift" && variables.mHeading !="tablemerge")
                 {
-                    ImgPlus.Click += (e, z) => {
+                    ImgPlus.Click += (sender, e) => {
                         int qty = Convert.ToInt16(txtQty.Text == "" ? "0" : txtQty.Text) + 1;
 
                         if (qty > 0)
@@ -289,7 +289,7 @@ namespace Restaurent_Billing
                         }
                     };
 
-                    ImgMinus.Click += (e, z) => {
+                    ImgMinus.Click += (sender, e) => {
                         int qty = Convert.ToInt16(txtQty.Text == "" ? "0" : txtQty.Text) - 1;
 
                         if (qty > 0)
@@ -297,7 +297,7 @@ namespace Restaurent_Billing
                             txtQty.Text = qty.ToString();
                         }
                     };
-                    btnAdd.Click += (e, z) => {
+                    btnAdd.Click += (sender, e) => {
                         if (txtQty.Text == "")
                             return;
                         string sqliteResult = sqliteData.inserttotemptable(Convert.ToInt16(sqliteData.sdataItem[Position].Id), variables.mTableID, Convert.ToInt16(txtQty.Text), Convert.ToDecimal(sqliteData.sdataItem[Position].ccid), sqliteData.sdataItem[Position].Name);
