@@ -178,8 +178,7 @@ namespace KOT
 		{
 			string[] param = new string[] { "@invId", "@tableId" };
 			string[] values = new string[] { invid, tableid };
-			var i = executeSP("sp_updateTable", param, values);
-			return i;
+			return executeSP("sp_updateTable", param, values);
 		}
 		public static void savesettings()
 		{
@@ -440,7 +439,7 @@ namespace KOT
 			}
 			catch (Exception ex)
 			{
-				string s = ex.Message;
+				// ignored
 			}
 		}
 		public static void insertVoucher()
@@ -676,7 +675,6 @@ namespace KOT
 			}
 			catch (Exception ex)
 			{
-				string s = ex.Message;
 				// ignored
 			}
 		}
@@ -708,13 +706,12 @@ namespace KOT
 						InetAmt = Convert.ToDouble(dr1["total"].ToString())
 					};
 					sqliteData.sdataKOTItem.Add(p);
-					var itemamt = Convert.ToDouble(Convert.ToInt16(dr1["qty"].ToString())*Convert.ToDouble(dr1["Rate"].ToString()));
+					var itemamt = Convert.ToInt16(dr1["qty"].ToString())*Convert.ToDouble(dr1["Rate"].ToString());
 					sqliteData.totalamt = sqliteData.totalamt + itemamt;
 				}
 			}
 			catch (Exception ex)
 			{
-				string s = ex.Message;
 				// ignored
 			}
 		}

@@ -75,8 +75,6 @@ namespace Restaurent_Billing
             chkremember = FindViewById<CheckBox>(Resource.Id.chkremember);
 
             Boolean configget = KOT.sqliteData.fetchConfigDetails();
-            String serName = KOT.variables.mServerName;
-            String company = KOT.variables.mCompanyCode;
             if (configget)
             {
                 if (KOT.variables.mchangeClient == true)
@@ -157,7 +155,7 @@ namespace Restaurent_Billing
                         KOT.variables.mUserName = txtUsername.Text;
 
 
-                        if (txtPassword.Text.ToString() == "admin")
+                        if (txtPassword.Text == "admin")
 
                             encodedPassword = "admin";
                         else
@@ -168,12 +166,9 @@ namespace Restaurent_Billing
                         encodedPassword = "";
                         if (login)
                         {
-                            string username = txtUsername.Text.ToString();
-                            string pass = txtPassword.Text.ToString();
-                            string waiterName = KOT.variables.mWaiter;
                             //save username, and the password only when it is to be remembered, in shared preferences
-                            KOT.variables.prefs.Edit().PutString("uname", username).Commit();
-                            KOT.variables.prefs.Edit().PutString("password", chkremember.Checked ? pass : "").Commit();
+                            KOT.variables.prefs.Edit().PutString("uname", txtUsername.Text).Commit();
+                            KOT.variables.prefs.Edit().PutString("password", chkremember.Checked ? txtPassword.Text : "").Commit();
                             if (chkremember.Checked)
                             {
                                 KOT.variables.prefs.Edit().PutString("loginremember", "1").Commit();
@@ -189,8 +184,7 @@ namespace Restaurent_Billing
                 }
                 catch (Exception ex)
                 {
-                    string error = ex.Message;
-                    Toast.MakeText(this, error, ToastLength.Long).Show();
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
             });
         }
@@ -299,16 +293,14 @@ namespace Restaurent_Billing
 
             if (txtServerName.Text == "")
             {
-                View vieww = (View)sender;
-                Android.Support.Design.Widget.Snackbar.Make(vieww, "Please enter servername", Android.Support.Design.Widget.Snackbar.LengthLong)
+                Android.Support.Design.Widget.Snackbar.Make((View)sender, "Please enter servername", Android.Support.Design.Widget.Snackbar.LengthLong)
                                        .SetAction("Action", (View.IOnClickListener)null).Show();
                 txtServerName.Focusable = true;
                 return;
             }
             if (txtClientID.Text == "")
             {
-                View vieww = (View)sender;
-                Android.Support.Design.Widget.Snackbar.Make(vieww, "Please enter clientID", Android.Support.Design.Widget.Snackbar.LengthLong)
+                Android.Support.Design.Widget.Snackbar.Make((View)sender, "Please enter clientID", Android.Support.Design.Widget.Snackbar.LengthLong)
                                        .SetAction("Action", (View.IOnClickListener)null).Show();
                 txtClientID.Focusable = true;
                 return;

@@ -203,8 +203,7 @@ namespace Restaurent_Billing
                     totalamt.Text = "Total Amt : " + sqliteData.totalamt.ToString("#0.00");
                     companyname.Text = variables.mCompanyName;
                     mAdapter1 = new RecyclerAdapter(sqliteData.sdataItem);
-                    var mLayoutManager1 = new LinearLayoutManager(this);
-                    recyclelist.SetLayoutManager(mLayoutManager1);
+                    recyclelist.SetLayoutManager(new LinearLayoutManager(this));
                     recyclelist.SetAdapter(mAdapter1);
                     recyclelist.SetItemViewCacheSize(10000);
                 }
@@ -223,8 +222,7 @@ namespace Restaurent_Billing
                     txtcashdiscount.Text = txtcashdiscount.Text + cashdiscount;
                     txtnetamt.Text = txtnetamt.Text + NetAmt;
                     mAdapter1 = new RecyclerAdapter(sqliteData.sdataKOTItem);
-                    var mLayoutManager1 = new LinearLayoutManager(this);
-                    recbill.SetLayoutManager(mLayoutManager1);
+                    recbill.SetLayoutManager(new LinearLayoutManager(this));
                     recbill.SetAdapter(mAdapter1);
                     recbill.SetItemViewCacheSize(10000);
                 }
@@ -233,7 +231,7 @@ namespace Restaurent_Billing
             }
             catch (Exception ex)
             {
-                var message = ex.Message;
+                // ignored
             }
         }
 
@@ -553,14 +551,12 @@ namespace Restaurent_Billing
                 recyclelist.Visibility = ViewStates.Gone;
                 btnhalfsave.Visibility = ViewStates.Visible;
                 string[] paymentModes = { "CASH", "CREDIT", "CARD", "MIXED" };
-                ArrayAdapter adapter = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, paymentModes);
-                spinner.Adapter = adapter;
+                spinner.Adapter = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, paymentModes);
                 calc();
             }
             else
             {
-                var mLayoutManager1 = new LinearLayoutManager(this);
-                recyclelist.SetLayoutManager(mLayoutManager1);
+                recyclelist.SetLayoutManager(new LinearLayoutManager(this));
                 recyclelist.SetAdapter(popupadapter);
                 recyclelist.SetItemViewCacheSize(10000);                
             }
@@ -641,7 +637,7 @@ namespace Restaurent_Billing
                 gross = gross + otherexpenses;
                 if (variables.mRateInclusive == true)
                 {
-                    taxable = gross / (100 + Convert.ToDouble(tax)) * 100;
+                    taxable = gross / (100 + tax) * 100;
                 }
                 else
                 {
@@ -649,15 +645,15 @@ namespace Restaurent_Billing
                 }
                 if (variables.mRateInclusive == true)
                 {
-                    taxAmt = gross - (gross / (100 + Convert.ToDouble(tax)) * 100);
+                    taxAmt = gross - (gross / (100 + tax) * 100);
                 }
                 else
                 {
-                    taxAmt = gross * (Convert.ToDouble(tax) / 100);
+                    taxAmt = gross * (tax / 100);
                 }
                 if (variables.mRateInclusive == true)
                 {
-                    NetAmt = Convert.ToDouble(gross);
+                    NetAmt = gross;
                 }
                 else
                 {
@@ -711,11 +707,11 @@ namespace Restaurent_Billing
                     checkedkot = 0;
                     for (int z = 0; z < sqliteData.sdataTable.Count; z++)
                     {
-                        if (sqliteData.sdataTable[z].ccid.ToString() != "0")
+                        if (sqliteData.sdataTable[z].ccid != "0")
                         {
                             var id = sqliteData.sdataTable[z].Id.ToString();
                             variables.mKOTIDs = variables.mKOTIDs + "," + id;
-                            sqldata.readKOTItems(sqliteData.sdataTable[z].Id.ToString());
+                            sqldata.readKOTItems(id);
                             checkedkot++;
                         }
                     }
@@ -741,7 +737,7 @@ namespace Restaurent_Billing
                 {
                     for (int z = 0; z < sqliteData.sdataTable.Count; z++)
                     {
-                        string name = sqliteData.sdataTable.ElementAt(z).Name.ToString();
+                        string name = sqliteData.sdataTable.ElementAt(z).Name;
                         if (MainActivity.tablename == name)
                         {
                             txtTable.Text = name;
@@ -811,8 +807,7 @@ namespace Restaurent_Billing
         {
             try
             {
-                var id = sqldata.update(variables.mInvId.ToString(), variables.mTableIDToShift.ToString());
-                if (id > 0)
+                if (sqldata.update(variables.mInvId.ToString(), variables.mTableIDToShift.ToString()) > 0)
                 {
                     Toast.MakeText(this, "All the KOTs from  " + variables.mTableName + "' were transferred to  " + variables.mTableNameToShift, ToastLength.Long).Show();
                     recyclelist.SetLayoutManager(new GridLayoutManager(this, 3));
@@ -853,8 +848,8 @@ namespace Restaurent_Billing
         private void Idtab_TabSelected(object sender, TabLayout.TabSelectedEventArgs e)
         {
             var position = idtab.SelectedTabPosition;
-            variables.mCategoryID = Convert.ToInt16(sqliteData.sdataCategory[position].ccid.ToString());
-            variables.mCategoryName =sqliteData.sdataCategory[position].Name.ToString();            
+            variables.mCategoryID = Convert.ToInt16(sqliteData.sdataCategory[position].ccid);
+            variables.mCategoryName =sqliteData.sdataCategory[position].Name;            
             if (position == 0)
             {
                 sqliteData.readItemData("ALL", variables.mPrimaryCCIDs);
@@ -882,7 +877,7 @@ namespace Restaurent_Billing
             }
             sqliteData.getCategory(vchtypeid);
             for (int z = 0; z < sqliteData.sdataCategory.Count; z++)
-                idtab.AddTab(idtab.NewTab().SetText(sqliteData.sdataCategory.ElementAt(z).Name.ToString()));
+                idtab.AddTab(idtab.NewTab().SetText(sqliteData.sdataCategory.ElementAt(z).Name));
         }
         public static void visibility()
         {
@@ -962,24 +957,24 @@ namespace Restaurent_Billing
                     {
                         if (variables.mHeading == "tableshift")
                         {
-                            variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id.ToString());
-                            variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name.ToString();
-                            variables.mInvId =Convert.ToInt32(sqliteData.sdataItem.ElementAt(e.Position).InstructionID.ToString());
+                            variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id);
+                            variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name;
+                            variables.mInvId =Convert.ToInt32(sqliteData.sdataItem.ElementAt(e.Position).InstructionID);
                             popup("tableshift");
                         }
                         else {
                             variables.mboolInstruction = true;
-                            variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id.ToString());
-                            variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name.ToString();
+                            variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id);
+                            variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name;
                             popup("sales");
                         }                        
                     }
                     else if (variables.mHeading == "kot")
                     {
-                        variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id.ToString());
-                        variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name.ToString();
-                        variables.mPricelistID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).PriceListID.ToString());
-                        variables.mCCID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).ccid.ToString());
+                        variables.mTableID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).Id);
+                        variables.mTableName = sqliteData.sdataItem.ElementAt(e.Position).Name;
+                        variables.mPricelistID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).PriceListID);
+                        variables.mCCID = Convert.ToInt16(sqliteData.sdataItem.ElementAt(e.Position).ccid);
                         variables.mHeading = "kotprocess";
                         sqliteData.readItemData("ALL", variables.mPrimaryCCIDs);
                         recyclelist.SetLayoutManager(mLayoutManager);
@@ -1036,16 +1031,16 @@ namespace Restaurent_Billing
             {
                 int dpi = Math.Max(newAttributes.GetResolution().HorizontalDpi, newAttributes.GetResolution().VerticalDpi);
 
-                int leftMargin = (int)(((float)dpi) * (float)newAttributes.MinMargins.LeftMils / 1000f);
-                int rightMargin = (int)(((float)dpi) * (float)newAttributes.MinMargins.RightMils / 1000f);
-                int topMargin = (int)(((float)dpi) * (float)newAttributes.MinMargins.TopMils / 1000f);
-                int bottomMargin = (int)(((float)dpi) * (float)newAttributes.MinMargins.BottomMils / 1000f);
+                int leftMargin = (int)((float)dpi * newAttributes.MinMargins.LeftMils / 1000f);
+                int rightMargin = (int)((float)dpi * newAttributes.MinMargins.RightMils / 1000f);
+                int topMargin = (int)((float)dpi * newAttributes.MinMargins.TopMils / 1000f);
+                int bottomMargin = (int)((float)dpi * newAttributes.MinMargins.BottomMils / 1000f);
 
 
-                int contentWidth = (int)(((float)dpi) * (float)newAttributes.GetMediaSize().WidthMils / 1000f) - leftMargin - rightMargin;
-                int contentHeight = (int)(((float)dpi) * (float)newAttributes.GetMediaSize().HeightMils / 1000f) - topMargin - bottomMargin;
+                int contentWidth = (int)((float)dpi * newAttributes.GetMediaSize().WidthMils / 1000f) - leftMargin - rightMargin;
+                int contentHeight = (int)((float)dpi * newAttributes.GetMediaSize().HeightMils / 1000f) - topMargin - bottomMargin;
 
-                scale = Math.Min((float)document.PageContentRect.Width() / (float)contentWidth, (float)document.PageContentRect.Height() / (float)contentHeight);
+                scale = Math.Min((float)document.PageContentRect.Width() / contentWidth, (float)document.PageContentRect.Height() / contentHeight);
 
             }
 

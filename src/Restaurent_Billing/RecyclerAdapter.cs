@@ -302,7 +302,7 @@ namespace Restaurent_Billing
                             return;
                         string sqliteResult = sqliteData.inserttotemptable(Convert.ToInt16(sqliteData.sdataItem[Position].Id), variables.mTableID, Convert.ToInt16(txtQty.Text), Convert.ToDecimal(sqliteData.sdataItem[Position].ccid), sqliteData.sdataItem[Position].Name);
                         txtQty.Text = "1";
-                        Android.Widget.Toast.MakeText(itemView.Context, ""+sqliteResult + " Items has been added to cart", ToastLength.Short).Show();
+                        Android.Widget.Toast.MakeText(itemView.Context, sqliteResult + " Items has been added to cart", ToastLength.Short).Show();
                     };
                     btnDelete.Click += BtnDelete_Click;
 
